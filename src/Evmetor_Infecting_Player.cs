@@ -71,6 +71,7 @@ public class Evmetor_Infecting_Player : MonoBehaviour {
 
     public void Aim(float h, float v)
     {
+        m_Gun.Aim(h, v);
     }
 
     /// <summary>

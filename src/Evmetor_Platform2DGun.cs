@@ -41,7 +41,7 @@ public class Evmetor_Platform2DGun : MonoBehaviour
         currentAimDirection = new Vector2(Mathf.Abs(aimH), aimV);
         float angle = Mathf.Atan2(currentAimDirection.y, currentAimDirection.x) * Mathf.Rad2Deg;
 
-        aimPivot.rotation = Quaternion.Euler(0f, 0f, angle);
+        aimPivot.localRotation = Quaternion.Euler(0f, 0f, angle);
     }
 
     public void Shoot(int bulletType)

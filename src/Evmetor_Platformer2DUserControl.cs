@@ -45,6 +45,11 @@ public class Evmetor_Platformer2DUserControl : MonoBehaviour
                 // Read the jump input in Update so button presses aren't missed.
                 m_Jump = CrossPlatformInputManager.GetButtonDown("Jump_" + playerNumber);
             }
+            if (CrossPlatformInputManager.GetButtonDown("Fire1_" + playerNumber))
+            {
+                print("SHOOT1");
+                m_Player.TryShoot(1);
+            }
             if (CrossPlatformInputManager.GetButtonDown("Fire2_" + playerNumber))
             {
                 print("SHOOT2");
