@@ -436,7 +436,7 @@ namespace UnityEngine
 	/// </summary>
 	public static class Engine
 	{
-		public const float Step = 0.02f;
+		const float Step = 0.02f;
 		const float Gravity = -9.81f;
 		const float Contact = 0.01f;
 
