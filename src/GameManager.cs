@@ -234,6 +234,7 @@ public class GameManager : MonoBehaviour {
     /// </summary>
     void GameOverReset()
     {
+        StopAllCoroutines();
         canGameOverReset = false;
         score_p1 = 0;
         score_p2 = 0;

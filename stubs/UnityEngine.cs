@@ -157,6 +157,8 @@ namespace UnityEngine
 		/// </summary>
 		public void StartCoroutine(IEnumerator routine) => Engine.Resume(this, routine);
 
+		public void StopAllCoroutines() => Engine.s_Routines.RemoveAll(r => r.owner == this);
+
 		public static void print(object message) => Console.WriteLine(message);
 	}
 
@@ -446,7 +448,7 @@ namespace UnityEngine
 		internal static List<GameObject> s_Objects = new List<GameObject>();
 		internal static List<Component> s_Components = new List<Component>();
 		internal static List<Object> s_Doomed = new List<Object>();
-		static List<(MonoBehaviour owner, IEnumerator routine, double at)> s_Routines = new List<(MonoBehaviour, IEnumerator, double)>();
+		internal static List<(MonoBehaviour owner, IEnumerator routine, double at)> s_Routines = new List<(MonoBehaviour, IEnumerator, double)>();
 		static HashSet<(Collider2D, Collider2D)> s_Touching = new HashSet<(Collider2D, Collider2D)>();
 
 		public static void NewScene()
@@ -503,8 +505,7 @@ namespace UnityEngine
 			time += Time.deltaTime;
 			foreach (var r in s_Routines.Where(r => r.at <= time + 1e-4).ToList())
 			{
-				s_Routines.Remove(r);
-				if (r.owner)
+				if (s_Routines.Remove(r) && r.owner)
 					Resume(r.owner, r.routine);
 			}
 			foreach (Object o in s_Doomed)
