@@ -505,7 +505,8 @@ namespace UnityEngine
 			time += Time.deltaTime;
 			foreach (var r in s_Routines.Where(r => r.at <= time + 1e-4).ToList())
 			{
-				if (s_Routines.Remove(r) && r.owner)
+				s_Routines.Remove(r);
+				if (r.owner)
 					Resume(r.owner, r.routine);
 			}
 			foreach (Object o in s_Doomed)
