@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class Evmetor_Infecting_Bullet : MonoBehaviour {
 
-    Evmetor_MovingPillar f_pillar;
+    Evmetor_MovingPillar pillar;
 
 
     public Vector3 RotationSpeed;
@@ -30,14 +30,14 @@ public class Evmetor_Infecting_Bullet : MonoBehaviour {
         if (coll.transform.parent != null && coll.transform.parent.tag == "Pillar")
         {
             print("HIT PILLAR");
-            f_pillar = coll.gameObject.GetComponentInParent<Evmetor_MovingPillar>();
+            pillar = coll.gameObject.GetComponentInParent<Evmetor_MovingPillar>();
             if(bulletType == 1)
             {
-               f_pillar.MoveUp();
+               pillar.MoveUp();
             }
             else
             {
-                f_pillar.MoveDown();
+                pillar.MoveDown();
             }
             KillBullet();
         }

@@ -7,7 +7,7 @@ using System.Collections;
 /// </summary>
 public class Evmetor_MovingPillar : MonoBehaviour {
 
-    Evmetor_Screenshake f_shake;
+    Evmetor_Screenshake shake;
     ParticleSystem pSystem;
 
 	public float topLimit = 10.0f;
@@ -25,7 +25,7 @@ public class Evmetor_MovingPillar : MonoBehaviour {
 	// Use this for initialization
 	void Awake () {
 
-        f_shake = Camera.main.GetComponent("Evmetor_Screenshake") as Evmetor_Screenshake;
+        shake = Camera.main.GetComponent("Evmetor_Screenshake") as Evmetor_Screenshake;
         pSystem = GetComponentInChildren<ParticleSystem>();
         startingPosition = transform.position;
         targetPosition = transform.position;
@@ -62,7 +62,7 @@ public class Evmetor_MovingPillar : MonoBehaviour {
         if(targetPosition.y + movementAmount <= topLimit)
         {
             targetPosition.y += movementAmount;
-            f_shake.Shake();
+            shake.Shake();
         }
     }
 
@@ -73,7 +73,7 @@ public class Evmetor_MovingPillar : MonoBehaviour {
         if (canMove)
         {
             targetPosition.y -= movementAmount;
-            f_shake.Shake();
+            shake.Shake();
         }
     }
 

@@ -188,10 +188,10 @@ public class Evmetor_NewPlatformCharacter : MonoBehaviour
         {
             Debug.DrawLine(transform.position, hit.point);
             print(hit.transform);
-            Evmetor_MovingPillar f_pillar = hit.transform.GetComponentInParent<Evmetor_MovingPillar>();
-            f_pillar.SlowMoveUp();
-            f_pillar.SlowMoveUp();
-            f_pillar.SlowMoveUp();
+            Evmetor_MovingPillar pillar = hit.transform.GetComponentInParent<Evmetor_MovingPillar>();
+            pillar.SlowMoveUp();
+            pillar.SlowMoveUp();
+            pillar.SlowMoveUp();
         }
     }
 
