@@ -25,7 +25,7 @@ public class Evmetor_MovingPillar : MonoBehaviour {
 	// Use this for initialization
 	void Awake () {
 
-        shake = Camera.main.GetComponent("Evmetor_Screenshake") as Evmetor_Screenshake;
+        shake = Camera.main.GetComponent<Evmetor_Screenshake>();
         pSystem = GetComponentInChildren<ParticleSystem>();
         startingPosition = transform.position;
         targetPosition = transform.position;

@@ -75,8 +75,6 @@ namespace UnityEngine
 
 		public T GetComponent<T>() => gameObject.GetComponent<T>();
 
-		public Component GetComponent(string type) => gameObject.m_Components.FirstOrDefault(c => c.GetType().Name == type);
-
 		public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
 
 		public T[] GetComponentsInChildren<T>() => Engine.Tree(transform, false).SelectMany(t => t.gameObject.m_Components.OfType<T>()).ToArray();
