@@ -88,7 +88,7 @@ public class Evmetor_MovingPillar : MonoBehaviour {
 
     public void SlowMoveDown()
     {
-        targetPosition.y -= (constantMovement * Time.deltaTime); ;
+        targetPosition.y -= (constantMovement * Time.deltaTime);
     }
 
     public void MoveByAmount(Vector3 amount)

@@ -184,8 +184,8 @@ public class GameManager : MonoBehaviour {
 
     void SetScoreText()
     {
-        score_p1_text.text = string.Empty + score_p1;
-        score_p2_text.text = string.Empty + score_p2;
+        score_p1_text.text = score_p1.ToString();
+        score_p2_text.text = score_p2.ToString();
     }
 
     void DisablePlayers()
