@@ -166,9 +166,6 @@ public class Evmetor_NewPlatformCharacter : MonoBehaviour
         // Switch the way the player is labelled as facing.
         m_FacingRight = !m_FacingRight;
 
-        Vector3 theScale = transform.localScale;
-        transform.localScale = theScale;
-
         transform.Rotate(new Vector3(0, 180, 0));
     }
 

@@ -34,8 +34,6 @@ public class Evmetor_Platform2DGun : MonoBehaviour
 
     public void Aim(float aimH, float aimV)
     {
-        currentAimDirection = new Vector2(aimH, aimV);
-
         // The horizontal part is made positive so aim is measured in the character's own space;
         // the Y rotation from Flip supplies left or right.
         currentAimDirection = new Vector2(Mathf.Abs(aimH), aimV);

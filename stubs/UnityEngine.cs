@@ -100,7 +100,6 @@ namespace UnityEngine
 		internal List<Transform> m_Children = new List<Transform>();
 		public Vector3 localPosition;
 		public Quaternion localRotation = Quaternion.identity;
-		public Vector3 localScale = new Vector3(1, 1, 1);
 
 		public Vector3 position
 		{
@@ -563,7 +562,6 @@ namespace UnityEngine
 			copy.transform.parent = parent;
 			copy.transform.localPosition = original.transform.localPosition;
 			copy.transform.localRotation = original.transform.localRotation;
-			copy.transform.localScale = original.transform.localScale;
 			foreach (Component c in original.m_Components.Where(c => !(c is Transform)))
 			{
 				Component clone = Attach(copy, (Component)Activator.CreateInstance(c.GetType()));
