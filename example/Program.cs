@@ -1,4 +1,4 @@
-// The start: loads the scene, plays the input lines read from standard input and prints, after
+// Entry point: loads the scene, plays the input lines read from standard input and prints, after
 // each line, what the screen shows.
 using System;
 using System.Collections.Generic;

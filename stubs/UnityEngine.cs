@@ -92,7 +92,7 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// World pose is composed from the parent's position and rotation; scale is only stored.
+	/// World pose is composed from the parent's position and rotation.
 	/// </summary>
 	public class Transform : Component, IEnumerable
 	{

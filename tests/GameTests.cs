@@ -1,4 +1,4 @@
-// The game's jobs, played through the start's scene (example/Scene.cs) with frames of input.
+// What the game does, played through the example's scene (example/Scene.cs) with frames of input.
 using System;
 using System.Linq;
 using UnityEngine;
